@@ -73,6 +73,6 @@ public abstract class Play : IDisposable
         while (Slot(slot).childCount == 0) { slot++; }
         BlockContainer shape = Slot(slot).GetChild(0).GetComponent<BlockContainer>();
         Vector3 from = Camera.main.WorldToScreenPoint(shape.transform.GetChild(shape.shape.Blocks.IndexOf(new Vector2(0, 0))).position);
-        return Run($"down {from.x} {from.y}", $"move {to.x} {to.y}", $"up {to.x} {to.y}", "wait 1.5");
+        return Run($"down {from.x} {from.y}", $"move {to.x} {to.y}", $"up {to.x} {to.y}", "wait 2");
     }
 }
