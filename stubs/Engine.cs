@@ -60,8 +60,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.Live && g.name == name);
-
         public Transform transform => (Transform)components[0];
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         internal bool Live => !destroyed && !transform.root.gameObject.asset && activeInHierarchy;

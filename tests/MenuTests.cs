@@ -126,25 +126,23 @@ public class MenuTests : Play
         Assert.False(PlayerPrefs.HasKey("sysString"));
     }
 
-    static Transform Named(string name) => GameObject.Find(name).transform;
-
     [Fact]
     public void BasicsYoyoTheCubesEndlessly()
     {
         Engine.Load(2);
         Run("wait 1");
-        Assert.Equal((new Vector3(-2, 2, 0), new Vector3(-2, 0, 0)), (Named("cubeA").position, Named("cubeB").position));
+        Assert.Equal((new Vector3(-2, 2, 0), new Vector3(-2, 0, 0)), (Find<Basics>().cubeA.position, Find<Basics>().cubeB.position));
         Run("wait 1");
-        Assert.Equal((Vector3.zero, new Vector3(0, -2, 0)), (Named("cubeA").position, Named("cubeB").position));
+        Assert.Equal((Vector3.zero, new Vector3(0, -2, 0)), (Find<Basics>().cubeA.position, Find<Basics>().cubeB.position));
         Run("wait 3");
-        Assert.Equal(new Vector3(-2, 2, 0), Named("cubeA").position);
+        Assert.Equal(new Vector3(-2, 2, 0), Find<Basics>().cubeA.position);
     }
 
     [Fact]
     public void SequenceRisesTurnsFlattensAndMovesAcross()
     {
         Engine.Load(2);
-        Transform target = Named("target");
+        Transform target = Find<Sequences>().target;
         Run("wait 1");
         Assert.Equal((new Vector3(3, 2, 0), new Vector3(0, 135, 0)), (target.position, target.eulerAngles));
         Run("wait 1");
@@ -162,17 +160,17 @@ public class MenuTests : Play
     {
         Engine.Load(2);
         Run("wait 1.5");
-        Quaternion side = Named("SideCube").rotation;
+        Quaternion side = Find<cubetestDelete>().transform.GetChild(1).rotation;
         Quaternion expected = Quaternion.Euler(new Vector3(Mathf.Atan2(-3, 1) * Mathf.Rad2Deg - 90, Mathf.Atan2(-3, 2) * Mathf.Rad2Deg - 90, side.y));
         Assert.True(Math.Abs(side.x * expected.x + side.y * expected.y + side.z * expected.z + side.w * expected.w) > 0.999f);
-        Assert.NotEqual(side, Named("CenterCube").rotation);
+        Assert.NotEqual(side, Find<cubetestDelete>().CenterCube.rotation);
     }
 
     [Fact]
     public void EyeButtonPrintsItsNameWhileHeldOverIt()
     {
         Engine.Load(2);
-        Vector3 eye = Camera.main.WorldToScreenPoint(Named("EyeButton").position);
+        Vector3 eye = Camera.main.WorldToScreenPoint(Find<EyeButton>().transform.position);
         Assert.Equal("EyeButton\nEyeButton\n", Run($"down {eye.x} {eye.y}", $"move {eye.x + 10} {eye.y}", "move 100 100", $"up {eye.x} {eye.y}").Replace("\r", ""));
     }
 }
