@@ -129,6 +129,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
+        static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -141,7 +142,10 @@ namespace UnityEngine
         // Calls Awake, OnEnable, Start or Update where the script has one, as Unity does.
         internal object Invoke(string method)
         {
-            MethodInfo m = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            if (!messages.TryGetValue((GetType(), method), out MethodInfo m))
+            {
+                m = messages[(GetType(), method)] = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            }
             return m?.Invoke(this, null);
         }
     }

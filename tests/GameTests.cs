@@ -26,7 +26,7 @@ public class GameTests : Play
     public void ModeSetsRefillsStonesAndShareLabel(int mode, string label, bool refillEveryTime, int stoneInterval)
     {
         GameMaster gm = Game(mode);
-        Assert.Equal((label, refillEveryTime, stoneInterval), (((Text)Scenes.Get(gm, "shareMode")).text, gm.GetComponent<GameMaster>().linkToInGameUI.GetComponent<BottomContainerShapes>().SpawnEveryTime, (int)Scenes.Get(gm, "stoneInterval")));
+        Assert.Equal((label, refillEveryTime, stoneInterval), (((Text)Scenes.Get(gm, "shareMode")).text, gm.linkToInGameUI.GetComponent<BottomContainerShapes>().SpawnEveryTime, (int)Scenes.Get(gm, "stoneInterval")));
     }
 
     [Fact]
