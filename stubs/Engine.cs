@@ -39,7 +39,7 @@ namespace UnityEngine
         }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
-        public static Object FindObjectOfType(Type type) => Engine.objects.Where(g => g.Live).SelectMany(g => g.components).FirstOrDefault(type.IsInstanceOfType);
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType<Component>().FirstOrDefault(type.IsInstanceOfType);
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.objects.Where(g => g.Live).SelectMany(g => g.components).OfType<T>().ToArray();
 
         // Deferred to the end of the frame, as in Unity.
