@@ -260,19 +260,22 @@ public class Net : MonoBehaviour {
         if (targetblock.GetComponent<Node>().currentContents != null)
         {
             int blockpoints;
+            // A cell shared by a row and a column is reached twice: empty it now, so its block goes once.
+            Transform contents = targetblock.GetComponent<Node>().currentContents;
+            targetblock.GetComponent<Node>().currentContents = null;
             var tweenseq = DOTween.Sequence();
-            tweenseq.Append(targetblock.GetComponent<Node>().currentContents.transform.DOScale(new Vector3(0, 0, 0), 0.3f));
+            tweenseq.Append(contents.transform.DOScale(new Vector3(0, 0, 0), 0.3f));
             tweenseq.AppendCallback(() => {
                 if (targetblock.GetComponent<Node>().nodeTypeCrnt == 3)
                 {
-                    Instantiate(StoneEnd, targetblock.GetComponent<Node>().currentContents.position, targetblock.GetComponent<Node>().currentContents.rotation);
+                    Instantiate(StoneEnd, contents.position, contents.rotation);
                     blockpoints = 5;
                 }
                 else
                 {
                     blockpoints = 1;
                 }
-                Destroy(targetblock.GetComponent<Node>().currentContents.gameObject);
+                Destroy(contents.gameObject);
                 
                 if(SoundFX)
                 {

@@ -47,6 +47,7 @@ public class ScreenshotUtility : MonoBehaviour
         TextureScale.Bilinear(shot, m_ShotWidth, (heightY * m_ShotWidth)/Screen.width);
 
         byte[] bytes = shot.EncodeToPNG();
+        Destroy(shot);
         destination = Application.persistentDataPath + "/Screenshots/scr" + System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png";
         FileStream file = File.Open(destination, FileMode.Create);
         BinaryWriter binaryWriter = new BinaryWriter(file);
@@ -81,7 +82,7 @@ public class ScreenshotUtility : MonoBehaviour
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "10x10 "); 
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), "10x10");
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareText);
-            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+            intentObject.Call<AndroidJavaObject>("setType", "image/png");
             AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
             currentActivity.Call("startActivity", intentObject);

@@ -18,9 +18,9 @@ public class ShapeSpawner : MonoBehaviour {
             foreach (Vector2 shapeBlock in BlockContainer.GetComponent<BlockContainer>().shape.Blocks)
             {
                 Transform block = Instantiate(this.block, new Vector2(shapeBlock.x + child.position.x, shapeBlock.y + child.position.y), Quaternion.identity);
-                block.transform.SetParent(BlockContainer.transform, false);
+                block.transform.SetParent(BlockContainer.transform);
             }
-            BlockContainer.transform.SetParent(child, false);
+            BlockContainer.transform.SetParent(child);
         }
     }
 }

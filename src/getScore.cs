@@ -22,6 +22,6 @@ public class getScore : MonoBehaviour {
 			x = 0;
 		}
 
-		GetComponent<Text>().text = x.ToString("### ###");
+		GetComponent<Text>().text = x.ToString("### ##0");
 	}
 }

@@ -65,6 +65,17 @@ public class GameTests : Play
             Assert.Contains(shape.shape.mat, GameMaster.GM.Materialer);
             Assert.All(shape.transform.Cast<Transform>(), b => Assert.Same(shape.shape.mat, b.GetComponent<MeshRenderer>().material));
         }
+        // The older twin, ShapeSpawner, puts a shape with its blocks on each slot of its first child.
+        BottomContainerShapes bottom = Find<BottomContainerShapes>();
+        ShapeSpawner twin = new GameObject("Twin").AddComponent<ShapeSpawner>();
+        (twin.GOBlock, twin.block) = (bottom.GOBlock, bottom.block);
+        Transform slots = new GameObject("Slots").transform, at = new GameObject("Slot").transform;
+        slots.SetParent(twin.transform);
+        at.SetParent(slots);
+        at.position = new Vector3(2, -3, 0);
+        Run("wait 0.1");
+        Transform spawned = at.GetChild(0);
+        Assert.Equal(spawned.GetComponent<BlockContainer>().shape.Blocks.Select(b => at.position + (Vector3)b).Prepend(at.position), spawned.Cast<Transform>().Select(b => b.position).Prepend(spawned.position));
     }
 
     [Fact]
@@ -121,6 +132,12 @@ public class GameTests : Play
         Drag(0, 7);
         Assert.All(Enumerable.Range(0, 10), y => Assert.Equal(-1, Cell(0, y).nodeType));
         Assert.Equal("20", Points.ScoreText.text);
+        // One drop fills row 0 and column 0: their shared cell is cleared, and scored, once.
+        Game(3, 0);
+        FillRow(0, 0);
+        string.Concat(Enumerable.Range(1, 9).Select(y => Drag(0, y)));
+        Drag(0, 0);
+        Assert.Equal("38", Points.ScoreText.text);
     }
 
     [Fact]

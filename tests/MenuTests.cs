@@ -63,7 +63,7 @@ public class MenuTests : Play
         Engine.Load(0);
         Assert.Equal(new[] { "1 234", " 56", " 789" }, Array.ConvertAll(Menu.scores, s => s.GetComponent<Text>().text));
         Run("press MainMenu.resetHiScore 2");
-        Assert.Equal((0, " "), (PlayerPrefs.GetInt("HiScore2"), Menu.scores[1].GetComponent<Text>().text));
+        Assert.Equal((0, " 0"), (PlayerPrefs.GetInt("HiScore2"), Menu.scores[1].GetComponent<Text>().text));
         PlayerPrefs.SetInt("HiScore3", 5);
         Assert.Contains("Error!", Run("press MainMenu.resetHiScore 7"));
         Assert.Equal(" 5", Menu.scores[2].GetComponent<Text>().text);
