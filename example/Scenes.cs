@@ -181,7 +181,7 @@ public static class Scenes
         return cam;
     }
 
-    static GameObject Child(string name, GameObject parent)
+    public static GameObject Child(string name, GameObject parent)
     {
         GameObject g = new GameObject(name);
         g.transform.SetParent(parent.transform, false);

@@ -69,9 +69,7 @@ public class GameTests : Play
         BottomContainerShapes bottom = Find<BottomContainerShapes>();
         ShapeSpawner twin = new GameObject("Twin").AddComponent<ShapeSpawner>();
         (twin.GOBlock, twin.block) = (bottom.GOBlock, bottom.block);
-        Transform slots = new GameObject("Slots").transform, at = new GameObject("Slot").transform;
-        slots.SetParent(twin.transform);
-        at.SetParent(slots);
+        Transform at = Scenes.Child("Slot", Scenes.Child("Slots", twin.gameObject)).transform;
         at.position = new Vector3(2, -3, 0);
         Run("wait 0.1");
         Transform spawned = at.GetChild(0);
