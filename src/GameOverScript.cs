@@ -158,13 +158,13 @@ public class GameOverScript : MonoBehaviour
                 GameObject ContainerBlock = (GameObject)GameObject.Instantiate(BCS.GOBlock, new Vector3(offset.x + j * sizer / size + GameOver.position.x, offset.y + i * sizer / size + GameOver.position.y, 0.1f), GameOver.rotation);
 
                 //Place visible block
-                Transform zalvozaBlock = (Transform)GameObject.Instantiate(BCS.block.transform, ContainerBlock.transform.position, Quaternion.identity);
+                Transform visibleBlock = (Transform)GameObject.Instantiate(BCS.block.transform, ContainerBlock.transform.position, Quaternion.identity);
                 // The visible block takes its colour from the BlockContainer's shape material, so
                 // the GOBlock prefab must carry a BlockContainer whose shape is already set.
-                zalvozaBlock.GetComponent<MeshRenderer>().material = ContainerBlock.GetComponent<BlockContainer>().shape.mat;
+                visibleBlock.GetComponent<MeshRenderer>().material = ContainerBlock.GetComponent<BlockContainer>().shape.mat;
 
-                zalvozaBlock.localScale = new Vector3(size, size, size);
-                zalvozaBlock.SetParent(ContainerBlock.transform);
+                visibleBlock.localScale = new Vector3(size, size, size);
+                visibleBlock.SetParent(ContainerBlock.transform);
                 // Parenting everything under GameOver keeps the grid together as one group.
                 ContainerBlock.transform.SetParent(GameOver);
             }
@@ -183,10 +183,10 @@ public class GameOverScript : MonoBehaviour
             GameObject ActualBlock = (GameObject)GameObject.Instantiate(BCS.GOBlock, new Vector2(offset.x + (blackdot.x - 1) * sizer / size + GameOver.position.x, offset.y + (15 - blackdot.y) * sizer / size + GameOver.position.y), GameOver.rotation);
 
             //Place visible block
-            Transform zalvozaBlock = (Transform)GameObject.Instantiate(BCS.block.transform, ActualBlock.transform.position, Quaternion.identity);
-            zalvozaBlock.GetComponent<MeshRenderer>().material = darkMaterial;
-            zalvozaBlock.localScale = new Vector3(size, size, size);
-            zalvozaBlock.SetParent(ActualBlock.transform);
+            Transform visibleBlock = (Transform)GameObject.Instantiate(BCS.block.transform, ActualBlock.transform.position, Quaternion.identity);
+            visibleBlock.GetComponent<MeshRenderer>().material = darkMaterial;
+            visibleBlock.localScale = new Vector3(size, size, size);
+            visibleBlock.SetParent(ActualBlock.transform);
 
             ActualBlock.transform.SetParent(GameOver);
             // The 104 entries at 0.02 seconds each make the message build up block by block over
