@@ -55,14 +55,14 @@ public class BottomContainerShapes : MonoBehaviour
 
     private void SpawnSingleShape(Transform shapeContainer)
     {
-            var gObj = Instantiate(GOBlock, shapeContainer.position, shapeContainer.rotation) as GameObject;
+            var gObj = Instantiate(GOBlock, shapeContainer.position, shapeContainer.rotation);
             
             foreach (Vector2 blockz in gObj.GetComponent<BlockContainer>().shape.Blocks)
                 {
                 // Example: with spacer 1.1, block (1, 0), slot at (3, -4) and dragpoint (0.5,
                 // 0.5), the block is placed at (4.6, -3.5).
                 var position = new Vector2(blockz.x * spacer + shapeContainer.position.x + gObj.GetComponent<BlockContainer>().shape.dragpoint.x, blockz.y * spacer + shapeContainer.position.y + gObj.GetComponent<BlockContainer>().shape.dragpoint.y);
-                var blockobject = Instantiate(block, position, Quaternion.identity) as Transform;
+                var blockobject = Instantiate(block, position, Quaternion.identity);
                 blockobject.GetComponent<MeshRenderer>().material = gObj.GetComponent<BlockContainer>().shape.mat;
                 blockobject.SetParent(gObj.transform);
             }

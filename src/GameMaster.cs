@@ -408,13 +408,13 @@ public class GameMaster : MonoBehaviour
 
         // Materialer needs at least seven entries: 0 takes the background colour and 1 to 6 take
         // the block colours. Changing the shared materials recolours every object that uses them.
-        Materialer[0].color = new Color((float)backGroundColor.x / 255, (float)backGroundColor.y / 255, (float)backGroundColor.z / 255);
-        Materialer[1].color = new Color((float)color01.x / 255, (float)color01.y / 255, (float)color01.z / 255);
-        Materialer[2].color = new Color((float)color02.x / 255, (float)color02.y / 255, (float)color02.z / 255);
-        Materialer[3].color = new Color((float)color03.x / 255, (float)color03.y / 255, (float)color03.z / 255);
-        Materialer[4].color = new Color((float)color04.x / 255, (float)color04.y / 255, (float)color04.z / 255);
-        Materialer[5].color = new Color((float)color05.x / 255, (float)color05.y / 255, (float)color05.z / 255);
-        Materialer[6].color = new Color((float)color06.x / 255, (float)color06.y / 255, (float)color06.z / 255);
+        Materialer[0].color = new Color(backGroundColor.x / 255, backGroundColor.y / 255, backGroundColor.z / 255);
+        Materialer[1].color = new Color(color01.x / 255, color01.y / 255, color01.z / 255);
+        Materialer[2].color = new Color(color02.x / 255, color02.y / 255, color02.z / 255);
+        Materialer[3].color = new Color(color03.x / 255, color03.y / 255, color03.z / 255);
+        Materialer[4].color = new Color(color04.x / 255, color04.y / 255, color04.z / 255);
+        Materialer[5].color = new Color(color05.x / 255, color05.y / 255, color05.z / 255);
+        Materialer[6].color = new Color(color06.x / 255, color06.y / 255, color06.z / 255);
 
         // The camera background comes from BG_Colors, not from backGroundColor above, so the pack
         // number must also be a valid index there.

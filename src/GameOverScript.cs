@@ -155,10 +155,10 @@ public class GameOverScript : MonoBehaviour
             {
                 // z 0.1 puts the grid in a different depth layer from the message blocks, which
                 // are created at z 0.
-                GameObject ContainerBlock = (GameObject)GameObject.Instantiate(BCS.GOBlock, new Vector3(offset.x + j * sizer / size + GameOver.position.x, offset.y + i * sizer / size + GameOver.position.y, 0.1f), GameOver.rotation);
+                GameObject ContainerBlock = GameObject.Instantiate(BCS.GOBlock, new Vector3(offset.x + j * sizer / size + GameOver.position.x, offset.y + i * sizer / size + GameOver.position.y, 0.1f), GameOver.rotation);
 
                 //Place visible block
-                Transform visibleBlock = (Transform)GameObject.Instantiate(BCS.block.transform, ContainerBlock.transform.position, Quaternion.identity);
+                Transform visibleBlock = GameObject.Instantiate(BCS.block.transform, ContainerBlock.transform.position, Quaternion.identity);
                 // The visible block takes its colour from the BlockContainer's shape material, so
                 // the GOBlock prefab must carry a BlockContainer whose shape is already set.
                 visibleBlock.GetComponent<MeshRenderer>().material = ContainerBlock.GetComponent<BlockContainer>().shape.mat;
@@ -180,10 +180,10 @@ public class GameOverScript : MonoBehaviour
             // Column x maps to index x − 1 and row y to 15 − y, which flips the top-down rows onto
             // the upward grid. For example, (2, 3) lands at offset + (1.1, 13.2) from GameOver
             // with the defaults.
-            GameObject ActualBlock = (GameObject)GameObject.Instantiate(BCS.GOBlock, new Vector2(offset.x + (blackdot.x - 1) * sizer / size + GameOver.position.x, offset.y + (15 - blackdot.y) * sizer / size + GameOver.position.y), GameOver.rotation);
+            GameObject ActualBlock = GameObject.Instantiate(BCS.GOBlock, new Vector2(offset.x + (blackdot.x - 1) * sizer / size + GameOver.position.x, offset.y + (15 - blackdot.y) * sizer / size + GameOver.position.y), GameOver.rotation);
 
             //Place visible block
-            Transform visibleBlock = (Transform)GameObject.Instantiate(BCS.block.transform, ActualBlock.transform.position, Quaternion.identity);
+            Transform visibleBlock = GameObject.Instantiate(BCS.block.transform, ActualBlock.transform.position, Quaternion.identity);
             visibleBlock.GetComponent<MeshRenderer>().material = darkMaterial;
             visibleBlock.localScale = new Vector3(size, size, size);
             visibleBlock.SetParent(ActualBlock.transform);
