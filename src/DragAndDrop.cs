@@ -77,9 +77,7 @@ public class DragAndDrop : MonoBehaviour
                 // down one cell.
                 int x_snap = Mathf.RoundToInt((((curPosition.x / gridFactor) + BlockOffset.x)));
                 int y_snap = Mathf.RoundToInt(((curPosition.y / gridFactor) - 1 + BlockOffset.y));
-                bool success = false;
-
-                success = LinkToBeholder.DropItem(target, x_snap, y_snap);
+                bool success = LinkToBeholder.DropItem(target, x_snap, y_snap);
 
                 if (success)
                 {

@@ -120,8 +120,7 @@ public class Net : MonoBehaviour {
                 DropBlock(ShapeToDrop.transform.GetChild(0), BaseCol + Mathf.RoundToInt(myblock.x), BaseRow + Mathf.RoundToInt(myblock.y));
                 scoretracker.AddPoint();
             }
-            Transform mytarget = ShapeToDrop.transform.root;
-            mytarget.GetComponent<BottomContainerShapes>().DestroyShape(ShapeToDrop);
+            ShapeToDrop.transform.root.GetComponent<BottomContainerShapes>().DestroyShape(ShapeToDrop);
             CheckRowsAndCols();
             GameMaster.GM.ShapeDropped();
         }

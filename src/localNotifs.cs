@@ -27,8 +27,7 @@ public class localNotifs : MonoBehaviour {
             if (PlayerPrefs.HasKey("sysString")) {
                 currentDate = System.DateTime.Now;
 
-                long temp = Convert.ToInt64(PlayerPrefs.GetString("sysString"));
-                DateTime oldDate = DateTime.FromBinary(temp);
+                DateTime oldDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("sysString")));
 
                 TimeSpan difference = currentDate.Subtract(oldDate);
                 if (difference.TotalMinutes > 60) {
@@ -57,8 +56,7 @@ public class localNotifs : MonoBehaviour {
             PlayerPrefs.SetString("sysString", System.DateTime.Now.ToBinary().ToString());
 
             int id = 1;
-            long delay;
-            delay = 257400;
+            long delay = 257400;
             LocalNotification.SendNotification(id, delay , "10x10", "Stones are invating Stoned mode!", new Color32(0xff, 0x44, 0x44, 128), true, true, true, "app_icon");
 
             id = 2;
@@ -79,8 +77,7 @@ public class localNotifs : MonoBehaviour {
             // gets the android version number (Api Level) using a AndroidJNI call
             IntPtr version = AndroidJNI.FindClass("android.os.Build$VERSION");
             IntPtr versionID = AndroidJNI.GetStaticFieldID(version, "SDK_INT", "I");
-            int SDKNumber = AndroidJNI.GetStaticIntField(version, versionID);
-            return SDKNumber;
+            return AndroidJNI.GetStaticIntField(version, versionID);
         }
 
 }
