@@ -38,8 +38,8 @@ public class cubetestDelete : MonoBehaviour
             float rad_x = angle_x;
             // The two angles swap roles while being converted, and each is shifted by -90 degrees,
             // so an angle of 0 rad becomes -90.
-            angle_x = angle_y * 180 / 3.1415927f - 90;
-            angle_y = rad_x * 180 / 3.1415927f - 90;
+            angle_x = angle_y * 180 / Mathf.PI - 90;
+            angle_y = rad_x * 180 / Mathf.PI - 90;
 
             angle_z = Mathf.LerpAngle(child.transform.rotation.z, angle_x, Time.time);
             angle_x = Mathf.LerpAngle(child.transform.rotation.z, angle_y, Time.time);
