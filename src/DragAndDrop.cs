@@ -75,8 +75,8 @@ public class DragAndDrop : MonoBehaviour
                 // Example: with gridFactor 1, curPosition (2.4, 3.6) and BlockOffset (0.5, 0.5),
                 // x_snap is round(2.9) = 3 and y_snap is round(3.1) = 3, since Y is also shifted
                 // down one cell.
-                int x_snap = Mathf.RoundToInt((((curPosition.x / gridFactor) + BlockOffset.x)));
-                int y_snap = Mathf.RoundToInt(((curPosition.y / gridFactor) - 1 + BlockOffset.y));
+                int x_snap = Mathf.RoundToInt(curPosition.x / gridFactor + BlockOffset.x);
+                int y_snap = Mathf.RoundToInt(curPosition.y / gridFactor - 1 + BlockOffset.y);
                 bool success = LinkToBeholder.DropItem(target, x_snap, y_snap);
 
                 if (success)
