@@ -366,7 +366,7 @@ namespace UnityEngine
         /// <summary>
         /// A per-user folder; the tests point it at a temporary one.
         /// </summary>
-        public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "blockpuzzle");
+        public static string persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "blockpuzzle");
         public static bool isEditor => false;
         public static void OpenURL(string url) => Console.WriteLine("OpenURL " + url);
     }
